@@ -340,8 +340,8 @@ namespace vuMeters
 							case WhereAttached.nowhere:
 								continue;
 							case WhereAttached.boombox:
-								// Passing false for worldPositionStays puts the meter at the
-								// trigger's local origin, which is the mount point.
+								// Attach puts the meter at the trigger's local origin, which is
+								// the mount point.
 								saveMeter.transform.SetParent(boombox.transform,false);
 								saveMeter.GetComponent<VuMeter>().Attach(true, false);
 								continue;
@@ -439,9 +439,8 @@ namespace vuMeters
 				// Set every frame while a meter is inside, so the assemble cursor stays on even if
 				// something else clears it.
 				assemble.Value = true;
-				// A click while a meter is inside the trigger mounts it. Setting the parent with
-				// worldPositionStays false snaps the meter onto the trigger's origin and
-				// orientation.
+				// A click while a meter is inside the trigger mounts it: the meter is parented to
+				// the trigger, and Attach snaps it onto the trigger's origin and orientation.
 				if(Input.GetMouseButtonDown(0)){
 					meter.transform.SetParent(transform,false);
 					entered = false;

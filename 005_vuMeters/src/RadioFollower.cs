@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace vuMeters
+{
+	/// <summary>
+	/// Put on RadioChannels. The game moves a playing channel to the speaker of the radio that
+	/// plays it, so each frame every channel goes to the watcher nearest to it, within a unit.
+	/// </summary>
+	public class RadioFollower : MonoBehaviour
+	{
+		public SpeakerWatcher[] speakerWatchers;
+
+		void Update(){
+			foreach(SpeakerWatcher sw in speakerWatchers){
+				sw.radio = null;
+			}
+			foreach(SoundDbValue channel in GetComponentsInChildren<SoundDbValue>()){
+				SpeakerWatcher nearest = null;
+				float distance = 1f;
+				foreach(SpeakerWatcher sw in speakerWatchers){
+					if(Vector3.Distance(sw.transform.position, channel.transform.position) <= distance){
+						distance = Vector3.Distance(sw.transform.position, channel.transform.position);
+						nearest = sw;
+					}
+				}
+				if(nearest != null){
+					nearest.radio = channel;
+				}
+			}
+		}
+	}
+}
