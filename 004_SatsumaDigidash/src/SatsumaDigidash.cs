@@ -96,9 +96,12 @@ namespace SatsumaDigidash
             dashconsole = Dashboard.GetComponent<Renderer>().materials[0];
             dashboardsurface = Dashboard.GetComponent<Renderer>().materials[1];
             dashglass = Dashboard.transform.Find("GlassMesh").GetComponent<Renderer>().materials[0];
-            replacementDash.transform.Find("dashboard_meters").GetComponent<Renderer>().materials[0] = dashboardsurface;
-            replacementDash.transform.Find("dashboard_meters").GetComponent<Renderer>().materials[1] = dashconsole;
-            replacementDash.transform.Find("dashboard_meters").GetComponent<Renderer>().materials[3] = dashglass;
+            // materials gives a copy of the array, so the slots are set on the copy and handed back.
+            Material[] meterMaterials = replacementDash.transform.Find("dashboard_meters").GetComponent<Renderer>().materials;
+            meterMaterials[0] = dashboardsurface;
+            meterMaterials[1] = dashconsole;
+            meterMaterials[3] = dashglass;
+            replacementDash.transform.Find("dashboard_meters").GetComponent<Renderer>().materials = meterMaterials;
             woodPanel.GetComponent<Renderer>().material = dashconsole;//These are just duplicates of meshes so I can turn off stuff
             // If several files start with "custom_dash", the last one listed wins.
             for (int i = 0; i < Directory.GetFiles(ModLoader.GetModAssetsFolder(this)).Length; i++)
