@@ -71,7 +71,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics

@@ -53,8 +53,7 @@ namespace UnityEngine
 
     public enum TextureWrapMode
     {
-        Repeat,
-        Clamp
+        Repeat
     }
 
     public class Texture : Object
