@@ -18,8 +18,9 @@ namespace vuMeters
 				SpeakerWatcher nearest = null;
 				float distance = 1f;
 				foreach(SpeakerWatcher sw in speakerWatchers){
-					if(Vector3.Distance(sw.transform.position, channel.transform.position) <= distance){
-						distance = Vector3.Distance(sw.transform.position, channel.transform.position);
+					float away = Vector3.Distance(sw.transform.position, channel.transform.position);
+					if(away <= distance){
+						distance = away;
 						nearest = sw;
 					}
 				}

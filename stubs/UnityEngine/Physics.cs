@@ -28,10 +28,11 @@ namespace UnityEngine
         internal float Entry(Ray ray)
         {
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            Vector3 center = transform.position, half = Half;
             for (int axis = 0; axis < 3; axis++)
             {
                 float origin = ray.origin[axis], direction = ray.direction[axis];
-                float low = transform.position[axis] - Half[axis], high = transform.position[axis] + Half[axis];
+                float low = center[axis] - half[axis], high = center[axis] + half[axis];
                 if (direction == 0f)
                 {
                     if (origin < low || origin > high)
