@@ -18,8 +18,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             update?.Invoke();
-            List<Behaviour> behaviours = GameObject.scene.Where(go => go.activeInHierarchy).ToList()
-                .SelectMany(go => go.components.OfType<Behaviour>()).Where(b => b.enabled).ToList();
+            List<Behaviour> behaviours = GameObject.Live<Behaviour>().Where(b => b.enabled).ToList();
             foreach (MonoBehaviour behaviour in behaviours.OfType<MonoBehaviour>().Where(b => !b.started))
             {
                 behaviour.started = true;
@@ -49,7 +48,7 @@ namespace UnityEngine
         /// <summary>Each collider that overlaps a trigger collider gets OnTriggerStay, and OnTriggerExit once they part.</summary>
         static void Triggers()
         {
-            List<Collider> colliders = GameObject.scene.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>()).ToList();
+            List<Collider> colliders = GameObject.Live<Collider>();
             var now = new HashSet<(Collider, Collider)>();
             foreach (Collider trigger in colliders.Where(c => c.isTrigger))
             {

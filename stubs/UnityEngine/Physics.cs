@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's physics queries and Camera: a collider is its object's unit box,
 // scaled and axis-aligned at its position; a ray hits the nearest box that it enters.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -79,7 +78,7 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            foreach (Collider collider in GameObject.scene.Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Collider>()))
+            foreach (Collider collider in GameObject.Live<Collider>())
             {
                 float distance = collider.Entry(ray);
                 if (distance >= 0f && distance <= maxDistance && (hitInfo.collider == null || distance < hitInfo.distance))
