@@ -101,7 +101,7 @@ namespace Example
         }
 
         /// <summary>Makes the path below parent, the last object always new.</summary>
-        static GameObject Child(GameObject parent, string path)
+        public static GameObject Child(GameObject parent, string path)
         {
             Transform at = parent.transform;
             string[] names = path.Split('/');

@@ -32,17 +32,17 @@ namespace Tests
         static GameObject Prefab()
         {
             var prefab = new GameObject("DigitalDash");
-            GameObject meters = Game.Child(prefab, "dashboard_meters");
+            GameObject meters = World.Child(prefab, "dashboard_meters");
             meters.AddComponent<MeshRenderer>().materials = new[] { new Material(), new Material(), new Material(), new Material() };
             foreach (string panel in new[] { "wood", "plastic", "custom" })
             {
-                Game.Child(meters, panel).AddComponent<MeshRenderer>().material = new Material();
+                World.Child(meters, panel).AddComponent<MeshRenderer>().material = new Material();
             }
             dashMainHandler handler = prefab.AddComponent<dashMainHandler>();
             (handler.onMatt, handler.offMatt) = (new Material { name = "on" }, new Material { name = "off" });
             foreach (FieldInfo field in typeof(dashMainHandler).GetFields())
             {
-                GameObject part = Game.Child(prefab, field.Name);
+                GameObject part = World.Child(prefab, field.Name);
                 if (field.FieldType == typeof(Renderer))
                 {
                     field.SetValue(handler, part.AddComponent<MeshRenderer>());
@@ -54,7 +54,7 @@ namespace Tests
                 else if (field.FieldType == typeof(materialArrayHandler))
                 {
                     materialArrayHandler gauge = part.AddComponent<materialArrayHandler>();
-                    gauge.renderer = Enumerable.Range(0, 40).Select(i => (Renderer)Game.Child(part, "segment").AddComponent<MeshRenderer>()).ToArray();
+                    gauge.renderer = Enumerable.Range(0, 40).Select(i => (Renderer)World.Child(part, "segment").AddComponent<MeshRenderer>()).ToArray();
                     (gauge.onMatt, gauge.offMatt, gauge.textDisplays) = (new Material(), handler.offMatt, new[] { part.AddComponent<TextMesh>() });
                     field.SetValue(handler, gauge);
                 }

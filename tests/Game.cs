@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Example;
 using MSCLoader;
-using UnityEngine;
 using Xunit;
 
 // The scene and the mods' settings are static, as in the game: one session at a time.
@@ -48,13 +47,6 @@ namespace Tests
                 Console.SetOut(console);
             }
             return printed.ToString();
-        }
-
-        public static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            return child;
         }
     }
 }

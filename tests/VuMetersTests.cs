@@ -45,11 +45,11 @@ namespace Tests
             var meter = new GameObject(name);
             meter.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
             meter.AddComponent<BoxCollider>();
-            GameObject face = Game.Child(meter, "face");
+            GameObject face = World.Child(meter, "face");
             face.AddComponent<MeshRenderer>().material = new Material();
             for (int i = 0; i < leds; i++)
             {
-                Game.Child(face, "led").AddComponent<MeshRenderer>();
+                World.Child(face, "led").AddComponent<MeshRenderer>();
             }
             return meter;
         }
