@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Example;
@@ -107,7 +108,18 @@ namespace Tests
         [Fact]
         public void ShowsTheReadingsWhilePoweredAndBlanksOnceWithout()
         {
-            loader.Frames(6);
+            // The readings keep their dot where the player's locale writes a decimal comma.
+            CultureInfo locale = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+            try
+            {
+                loader.Frames(6);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = locale;
+            }
             Assert.Equal(new[] { "12.6v", "14.7", "0 KM/H", "1000 km", "14:30" }, Texts);
             Assert.Equal(("900", 3), (dash.tachometer.textDisplays[0].text, Lit(dash.tachometer)));
             Assert.All(Lights, light => Assert.Equal("off", light.material.name));
@@ -203,6 +215,9 @@ namespace Tests
             dash.clockThing.showSeconds = true;
             loader.Frames(6);
             Assert.Equal("01 01 15", dash.clockThing.TimeString);
+            sun.FindFsmInt("Time").Value = 23;
+            loader.Frames(6);
+            Assert.Equal("00:01:15", dash.clockThing.TimeString);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace SatsumaDigidash
 
         /// <summary>
         /// A stored hour of 24 wraps to 0. A minute value of 60 or more moves the display on one
-        /// hour, which pairs with RealMinutes subtracting 60.
+        /// hour, wrapping 23 to 0, which pairs with RealMinutes subtracting 60.
         /// </summary>
         public int RealHours
         {
@@ -28,7 +28,7 @@ namespace SatsumaDigidash
                 }
                 if (minutes.Value >= 60)
                 {
-                    hour++;
+                    hour = (hour + 1) % 24;
                 }
                 return hour;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using HutongGames.PlayMaker;
 using UnityEngine;
 
@@ -118,12 +119,12 @@ namespace SatsumaDigidash
 
                 // Math.Round drops a trailing zero, so 12.0 would print as "12v". The ".0" is
                 // appended so the width stays fixed: 11.96 becomes "12.0v", and 12.34 becomes
-                // "12.3v".
-                chargeVolts.text = string.Format("{0}v", Math.Round(voltage.Value + charging.Value,1)).Contains(".") ? string.Format("{0}v", Math.Round(voltage.Value + charging.Value, 1)) : string.Format("{0}.0v", Math.Round(voltage.Value + charging.Value, 1));
+                // "12.3v". The invariant culture keeps the dot in any locale.
+                chargeVolts.text = string.Format(CultureInfo.InvariantCulture, "{0}v", Math.Round(voltage.Value + charging.Value,1)).Contains(".") ? string.Format(CultureInfo.InvariantCulture, "{0}v", Math.Round(voltage.Value + charging.Value, 1)) : string.Format(CultureInfo.InvariantCulture, "{0}.0v", Math.Round(voltage.Value + charging.Value, 1));
 
                 clock.text = clockThing.TimeString;
                 // This uses the same one-decimal padding as the voltage, so 14 shows as "14.0".
-                AFR.text = string.Format("{0}", Math.Round(fuelMix.Value,1)).Contains(".") ? string.Format("{0}", Math.Round(fuelMix.Value, 1)) : string.Format("{0}.0", Math.Round(fuelMix.Value, 1));
+                AFR.text = string.Format(CultureInfo.InvariantCulture, "{0}", Math.Round(fuelMix.Value,1)).Contains(".") ? string.Format(CultureInfo.InvariantCulture, "{0}", Math.Round(fuelMix.Value, 1)) : string.Format(CultureInfo.InvariantCulture, "{0}.0", Math.Round(fuelMix.Value, 1));
                 // Differential speed is treated as km/h and divided by 1.609 for miles: 100 km/h
                 // shows as 62 MPH. The display is capped at 250 km/h or 155 MPH.
                 speedo.text = metric ? string.Format("{0} KM/H", Mathf.Clamp(Mathf.Round(drivetrain.differentialSpeed), 0, 250))
