@@ -123,39 +123,39 @@ namespace vuMeters
 			if(GameObject.Find("Shop for mods") != null)
 			{
 				ShopItem shopItem =  GameObject.Find("Shop for mods").GetComponent<ShopItem>();
-				ProductDetails Aie1 = new ProductDetails{
+				ProductDetails monoProduct = new ProductDetails{
 					productName = "LED VU meter",
 					multiplePurchases = true,
 					productCategory = "Meters",
 					productIcon = shopIcon,
 					productPrice = 250f
 				};
-				shopItem.Add(this, Aie1, ShopType.Teimo, BuyVU, vuMono);
-				ProductDetails Aie2 = new ProductDetails{
+				shopItem.Add(this, monoProduct, ShopType.Teimo, BuyVU, vuMono);
+				ProductDetails stereoProduct = new ProductDetails{
 					productName = "LED VU meter (stereo)",
 					multiplePurchases = true,
 					productCategory = "Meters",
 					productIcon = shopIcon,
 					productPrice = 500f
 				};
-				shopItem.Add(this, Aie2, ShopType.Teimo, BuyVU2, vuStereo);
+				shopItem.Add(this, stereoProduct, ShopType.Teimo, BuyVU2, vuStereo);
 			}else{
-				GameObject aie1 = GameObject.Instantiate(vuStereo);
-				aie1.name = "LED VU Meter (Stereo)perkele";
-				aie1.transform.position = new Vector3(-10f, 0.16f, 6.28f);
-				VuMeter mkw1 = aie1.AddComponent<VuMeter>();
-				mkw1.VUtype = VUtype.VULedStereo;
-				LoadAssets.MakeGameObjectPickable(aie1);
-				aie1.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuStereoT2D;
-				vuMeters.Add(aie1);
-				GameObject aie2 = GameObject.Instantiate(vuMono);
-				aie2.name = "LED VU Meterperkele";
-				aie2.transform.position = new Vector3(-10f, 0.16f, 6.28f);
-				VuMeter mkw2 = aie2.AddComponent<VuMeter>();
-				mkw2.VUtype = VUtype.VULedMono;
-				aie2.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuMonoT2D;
-				LoadAssets.MakeGameObjectPickable(aie2);
-				vuMeters.Add(aie2);
+				GameObject stereoMeter = GameObject.Instantiate(vuStereo);
+				stereoMeter.name = "LED VU Meter (Stereo)perkele";
+				stereoMeter.transform.position = new Vector3(-10f, 0.16f, 6.28f);
+				VuMeter stereoVuMeter = stereoMeter.AddComponent<VuMeter>();
+				stereoVuMeter.VUtype = VUtype.VULedStereo;
+				LoadAssets.MakeGameObjectPickable(stereoMeter);
+				stereoMeter.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuStereoT2D;
+				vuMeters.Add(stereoMeter);
+				GameObject monoMeter = GameObject.Instantiate(vuMono);
+				monoMeter.name = "LED VU Meterperkele";
+				monoMeter.transform.position = new Vector3(-10f, 0.16f, 6.28f);
+				VuMeter monoVuMeter = monoMeter.AddComponent<VuMeter>();
+				monoVuMeter.VUtype = VUtype.VULedMono;
+				monoMeter.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuMonoT2D;
+				LoadAssets.MakeGameObjectPickable(monoMeter);
+				vuMeters.Add(monoMeter);
 			}
 
 			
@@ -172,14 +172,14 @@ namespace vuMeters
 		public void BuyVU(PurchaseInfo item)
 		{
 			for(int i = 0; i < item.qty; i++){
-				GameObject aie2 = GameObject.Instantiate(vuMono);
-				aie2.name = "LED VU Meterperkele";
-				aie2.transform.position = TeimoSpawnLocation.desk;
-				VuMeter mkw2 = aie2.AddComponent<VuMeter>();
-				mkw2.VUtype = VUtype.VULedMono;
-				aie2.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuMonoT2D;
-				LoadAssets.MakeGameObjectPickable(aie2);
-				vuMeters.Add(aie2);
+				GameObject monoMeter = GameObject.Instantiate(vuMono);
+				monoMeter.name = "LED VU Meterperkele";
+				monoMeter.transform.position = TeimoSpawnLocation.desk;
+				VuMeter monoVuMeter = monoMeter.AddComponent<VuMeter>();
+				monoVuMeter.VUtype = VUtype.VULedMono;
+				monoMeter.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuMonoT2D;
+				LoadAssets.MakeGameObjectPickable(monoMeter);
+				vuMeters.Add(monoMeter);
 			}
 		}
 		/// <summary>
@@ -188,14 +188,14 @@ namespace vuMeters
 		public void BuyVU2(PurchaseInfo item)
 		{
 			for(int i = 0; i < item.qty; i++){
-				GameObject aie1 = GameObject.Instantiate(vuStereo);
-				aie1.name = "LED VU Meter (Stereo)perkele";
-				aie1.transform.position = TeimoSpawnLocation.desk;
-				VuMeter mkw1 = aie1.AddComponent<VuMeter>();
-				mkw1.VUtype = VUtype.VULedStereo;
-				aie1.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuStereoT2D;
-				LoadAssets.MakeGameObjectPickable(aie1);
-				vuMeters.Add(aie1);
+				GameObject stereoMeter = GameObject.Instantiate(vuStereo);
+				stereoMeter.name = "LED VU Meter (Stereo)perkele";
+				stereoMeter.transform.position = TeimoSpawnLocation.desk;
+				VuMeter stereoVuMeter = stereoMeter.AddComponent<VuMeter>();
+				stereoVuMeter.VUtype = VUtype.VULedStereo;
+				stereoMeter.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuStereoT2D;
+				LoadAssets.MakeGameObjectPickable(stereoMeter);
+				vuMeters.Add(stereoMeter);
 			}
 		}
 		/// <summary>
@@ -308,8 +308,8 @@ namespace vuMeters
 							saveMeter = GameObject.Instantiate(vuStereo);
 							saveMeter.name = "LED VU Meter (Stereo)perkele";
 							saveMeter.transform.position = new Vector3(-10f, 0.16f, 6.28f);
-							VuMeter mkw1 = saveMeter.AddComponent<VuMeter>();
-							mkw1.VUtype = VUtype.VULedStereo;
+							VuMeter stereoVuMeter = saveMeter.AddComponent<VuMeter>();
+							stereoVuMeter.VUtype = VUtype.VULedStereo;
 							saveMeter.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuStereoT2D;
 							LoadAssets.MakeGameObjectPickable(saveMeter);
 							vuMeters.Add(saveMeter);
@@ -318,8 +318,8 @@ namespace vuMeters
 							saveMeter = GameObject.Instantiate(vuMono);
 							saveMeter.name = "LED VU Meterperkele";
 							saveMeter.transform.position = new Vector3(-10f, 0.16f, 6.28f);
-							VuMeter mkw2 = saveMeter.AddComponent<VuMeter>();
-							mkw2.VUtype = VUtype.VULedMono;
+							VuMeter monoVuMeter = saveMeter.AddComponent<VuMeter>();
+							monoVuMeter.VUtype = VUtype.VULedMono;
 							saveMeter.transform.GetChild(0).GetComponent<MeshRenderer>().material.mainTexture = vuMonoT2D;
 							LoadAssets.MakeGameObjectPickable(saveMeter);
 							vuMeters.Add(saveMeter);
