@@ -5,7 +5,7 @@ using MSCLoader;
 namespace closepit
 {
     /// <summary>
-    /// i drives the panel: 0 idle and accepting clicks, 1 sliding open toward z -1.95, 2 sliding
+    /// state drives the panel: 0 idle and accepting clicks, 1 sliding open toward z -1.95, 2 sliding
     /// shut toward z 3.06.
     /// </summary>
     public class closepit : Mod
@@ -16,7 +16,7 @@ namespace closepit
         public override string Version => "1.1.1";
         public override bool UseAssetsFolder => true;
         public GameObject floor;
-        public int i;
+        public int state;
         public GameObject swit, butt;
 
         public override void OnLoad()
@@ -48,7 +48,7 @@ namespace closepit
         public override void Update()
         {
             // Clicks are read only while idle, so a click during a slide is ignored.
-            if (Input.GetKeyDown(KeyCode.Mouse0) && i == 0)
+            if (Input.GetKeyDown(KeyCode.Mouse0) && state == 0)
             {
                 RaycastHit hit = new RaycastHit();
                 // Only objects within 10 units of the camera can be clicked.
@@ -59,7 +59,7 @@ namespace closepit
                 // button's also toggles the panel.
                 if (hit.collider.transform.gameObject.name == butt.transform.gameObject.name && floor.transform.position.z == 3.06f)
                 {
-                    i = 1;
+                    state = 1;
                     return;
                 }
 
@@ -68,14 +68,14 @@ namespace closepit
                     // Opening drops the panel to y -0.72, so y is put back to -0.59 here before it
                     // slides shut along z alone.
                     floor.transform.position = new Vector3(-16.53f, -0.59f, -1.95f);
-                    i = 2;
+                    state = 2;
                     return;
                 }
                 
                 return;
             }
 
-            if (i == 1)
+            if (state == 1)
             {
                 butt.transform.localEulerAngles = new Vector3(10f, 0f, 0f);
                 // At 1.5 units per second the 5.01-unit travel takes about 3.3 seconds.
@@ -86,16 +86,16 @@ namespace closepit
                 {
                     // Once fully open, the panel sinks to y -0.72.
                     floor.transform.position = new Vector3(-16.53f, -0.72f, -1.95f);
-                    i = 0;
+                    state = 0;
                 }
             }
-            if (i == 2)
+            if (state == 2)
             {
                 butt.transform.localEulerAngles = new Vector3(350f, 0f, 0f);
                 floor.transform.position = Vector3.MoveTowards(floor.transform.position, new Vector3(-16.53f, -0.59f, 3.06f), Time.deltaTime * 1.5f);
                 if (floor.transform.position.z == 3.06f)
                 {
-                    i = 0;
+                    state = 0;
                 }
             }
             return;
