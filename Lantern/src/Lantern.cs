@@ -18,7 +18,7 @@ namespace Lantern
         public override void OnLoad()
         {
             AssetBundle bund = LoadAssets.LoadBundle(this, "lantern.unity3d");
-            ((GameObject)UnityEngine.Object.Instantiate(bund.LoadAsset("Lamp 1.prefab"))).transform.position = new Vector3(-10, -0.6f, 22); ;
+            ((GameObject)UnityEngine.Object.Instantiate(bund.LoadAsset("Lamp 1.prefab"))).transform.position = new Vector3(-10, -0.6f, 22);
 
             GameObject light = GameObject.Find("YARD").transform.FindChild("Building/Dynamics/HouseElectricity/ElectricAppliances/Garage/LightGarage3").gameObject;
             GameObject lamp = (GameObject)UnityEngine.Object.Instantiate(bund.LoadAsset("Light.prefab"));

@@ -75,7 +75,7 @@ namespace SatsumaDigidash
             // blank until the first toggle.
             if (timer > 0.5f)
             {
-                isColon = isColon ? false : true;
+                isColon = !isColon;
                 colon = isColon ? ":" : " ";
                 timer = 0;
             }

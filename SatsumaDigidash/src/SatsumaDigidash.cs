@@ -65,7 +65,7 @@ namespace SatsumaDigidash
         /// <summary>
         /// Slider value 0 means metric. Any other value switches to miles.
         /// </summary>
-        public static void setUnits() => replacementDash.GetComponent<dashMainHandler>().metric = int.Parse(whichUnits.GetValue().ToString()) == 0 ? true : false;
+        public static void setUnits() => replacementDash.GetComponent<dashMainHandler>().metric = int.Parse(whichUnits.GetValue().ToString()) == 0;
         public override void OnLoad()
         {
             bundle = AssetBundle.CreateFromMemoryImmediate(Properties.Resources.digidash);

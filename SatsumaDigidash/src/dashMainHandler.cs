@@ -65,7 +65,7 @@ namespace SatsumaDigidash
         void Start()
         {
             SATS = GameObject.Find("SATSUMA(557kg, 248)");
-            drivetrain = (Drivetrain)SATS.GetComponent(typeof(Drivetrain));      
+            drivetrain = SATS.GetComponent<Drivetrain>();
             // Index 1 selects the second FSM on the Oil object, because the pressure variable
             // lives there and not in the first FSM.
             oilPressure = SATS.transform.Find("CarSimulation/Engine/Oil").GetComponents<PlayMakerFSM>()[1].FsmVariables.FindFsmFloat("OilPressureBar");
@@ -112,7 +112,7 @@ namespace SatsumaDigidash
             // The screen works only when the dash is fitted, bolted, both dash wiring harnesses
             // are installed and the electrics are OK. If any one of these is false, the cluster
             // goes blank.
-            dashFunctional = dashFit.Value && dashBolt.Value && wiring1.Value && wiring2.Value && electricsOn.Value ? true : false;
+            dashFunctional = dashFit.Value && dashBolt.Value && wiring1.Value && wiring2.Value && electricsOn.Value;
             if (dashFunctional)
             {
                 screenOff = false;
