@@ -105,8 +105,8 @@ namespace SatsumaDigidash
         /// seconds (16 fps gives 62.5 ms). The update keeps running for as long as the object stays
         /// enabled.
         /// </summary>
-        void OnEnable() => StartCoroutine(thingUpdate());
-        IEnumerator thingUpdate()
+        void OnEnable() => StartCoroutine(dashUpdate());
+        IEnumerator dashUpdate()
         {
             yield return new WaitForSeconds(1/frames);
             // The screen works only when the dash is fitted, bolted, both dash wiring harnesses
@@ -221,7 +221,7 @@ namespace SatsumaDigidash
                     screenOff = true;
                 }
             }
-            StartCoroutine(thingUpdate());
+            StartCoroutine(dashUpdate());
         }
     }
 }
