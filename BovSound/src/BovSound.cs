@@ -24,7 +24,7 @@ namespace BovSound
         private int rememberGear = 1; //This records the previous gear, used for gear shift sound.
         List<AudioSource> carSources = new List<AudioSource>();
         private string loadThisFile; // Record file, Used to load the file.
-        private string audioFile = @"./Audio/"; // Used to define where the audio files are loaded from, Currently supported WAVE files.
+        private string audioFolder = @"./Audio/"; // Used to define where the audio files are loaded from, Currently supported WAVE files.
         #endregion  
         #region Mandatory Stuff
         //Mod ID
@@ -55,9 +55,9 @@ namespace BovSound
 
         void GetAudioFile()//Load all supported files, can load multiple files.
         {
-            if (Directory.Exists(audioFile))//Checks for a directroy.
+            if (Directory.Exists(audioFolder))//Checks for a directroy.
             {
-                DirectoryInfo d = new DirectoryInfo(audioFile);
+                DirectoryInfo d = new DirectoryInfo(audioFolder);
                 files = d.GetFiles();
                 // A folder that exists but is empty disables the sound. Non-empty folders with no
                 // valid types are caught by the clip count in Update.
